@@ -29,6 +29,25 @@ namespace UIComponents
 
 		#region Constructors
 
+		/// <summary>
+		/// Creates an empty panel with the defaults its properties name; it scrolls when a row or
+		/// column does not fit.
+		/// </summary>
+		public AutoLayoutPanel()
+		{
+			InitializeComponent();
+			items = new ArrayList();
+			borderMargin = new Size(8, 8);
+			itemSpacing = 8;
+			alignment = AutoLayoutAlignment.TopOrLeft;
+			offAlignment = AutoLayoutAlignment.TopOrLeft;
+			itemAlignment = AutoLayoutAlignment.Center;
+			orientation = AutoLayoutStyle.Automatic;
+			itemSize = Size.Empty;
+			SetActiveOrientation();
+			AutoScroll = true;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)

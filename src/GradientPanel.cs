@@ -370,19 +370,19 @@ namespace UIComponents
             // the outline is always anti-aliased
             pevent.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
+            // draw the gradient
+            pevent.Graphics.FillPath(this.PanelBrush, this.PanelPath);
+
             // if we have an outline, draw it
             if (this.BorderStyle != BorderStyle.None && this.BorderColor != Color.Empty)
             {
-                // The border is drawn before the fill, so the fill covers the inner half of the
-                // stroke.
+                // The border is drawn after the fill: a renderer that fills half a pixel past the
+                // path, as Mono's does, would otherwise cover the whole stroke.
                 using (Pen outlinePen = new System.Drawing.Pen(this.BorderColor))
                 {
                     pevent.Graphics.DrawPath(outlinePen, this.PanelPath);
                 }
             }
-
-            // draw the gradient
-            pevent.Graphics.FillPath(this.PanelBrush, this.PanelPath);
         }
         #endregion
     }

@@ -72,4 +72,70 @@ namespace UIComponents
 			get { return property; }
 		}
 	}
+
+	/// <summary>
+	/// A piece of display text with an optional prefix, image and style, as TextElement holds it.
+	/// </summary>
+	public interface ITextElement
+	{
+		/// <summary>
+		/// Raised when a TextElementProperty changes
+		/// </summary>
+		event TextElementPropertyChangeEventHandler PropertyChange;
+
+		/// <summary>
+		/// Prefix text, shown before the text with ": "
+		/// </summary>
+		string Prefix { get; set; }
+
+		/// <summary>
+		/// Text of the element
+		/// </summary>
+		string Text { get; set; }
+
+		/// <summary>
+		/// Image of the element
+		/// </summary>
+		Image Image { get; set; }
+
+		/// <summary>
+		/// Font of the element
+		/// </summary>
+		Font Font { get; }
+
+		/// <summary>
+		/// Foreground colour of the element
+		/// </summary>
+		Color TextColor { get; }
+
+		/// <summary>
+		/// Background colour of the element
+		/// </summary>
+		Color BackColor { get; }
+
+		/// <summary>
+		/// Horizontal alignment of the text
+		/// </summary>
+		StringAlignment HorzAlign { get; }
+
+		/// <summary>
+		/// Vertical alignment of the text
+		/// </summary>
+		StringAlignment VertAlign { get; }
+
+		/// <summary>
+		/// Pre/Post offset for spacing adjustments
+		/// </summary>
+		Size SpacingAdjustment { get; }
+
+		/// <summary>
+		/// Left indent in pixels
+		/// </summary>
+		int Indent { get; }
+
+		/// <summary>
+		/// True if the element is visible
+		/// </summary>
+		bool Visible { get; set; }
+	}
 }

@@ -1003,6 +1003,7 @@ namespace UIComponents
 				case IconPanelProperty.AnimationFadeProperty:
 					break;
 				case IconPanelProperty.BorderMarginProperty:
+				case IconPanelProperty.ItemsProperty:
 				case IconPanelProperty.ItemSpacingProperty: 
 				case IconPanelProperty.ImageSizeProperty:
 				case IconPanelProperty.BorderStyleProperty: 
@@ -1799,8 +1800,61 @@ namespace UIComponents
 			Invalidate();
 		}
 
+		/// <summary>
+		/// Expands a collapsed panel or collapses an expanded one. Expanding remembers the bounds
+		/// in lastRect so that collapsing can go back to them.
+		/// </summary>
+		public void ToggleExpandState()
+		{
+			if (IsCollapsed)
+			{
+				lastRect = this.Bounds;
+				PanelDrawState = IconPanelDrawState.Expanding;
+			}
+			else if (IsExpanded)
+			{
+				PanelDrawState = IconPanelDrawState.Collapsing;
+			}
+			else return;
+
+			if ((IsExpanding ? ExpandRate : CollapseRate) > 0)
+			{
+				StartAnimation();
+				return;
+			}
+			// A Timer refuses an Interval of 0: with no animation all the steps run at once.
+			this.animationSizeAdjustment = IsHorizontal ? new Size(int.MaxValue, 0) : new Size(0, int.MaxValue);
+			this.Opacity = 1.0F;
+			while (IsActive) animationTimer_Tick(animationTimer, EventArgs.Empty);
+		}
+
 		#endregion
 		#endregion
+
+		/// <summary>
+		/// Creates an empty IconPanel in the WindowsXP style, with its expand/collapse items and
+		/// its tooltip.
+		/// </summary>
+		public IconPanel()
+		{
+			InitializeComponent();
+			this.activeItems = new IconPanelItemCollection();
+			this.Items = new IconPanelItemCollection();
+			this.colorMatrix = new ColorMatrix();
+			this.imageAttributes = new ImageAttributes();
+			this.hoverTooltip = new HoverBalloon(this.components);
+			this.hoverTooltip.Title = this.TooltipTitle;
+			this.hoverTooltip.SetToolTip(this, this.TooltipText);
+			this.windowsXPExpandCollapseItem = new IconPanelItem();
+			this.longhornExpandCollapseItem = new IconPanelItem();
+			this.customExpandCollapseItem = new IconPanelItem();
+			this.windowsXPExpandCollapseItem.Click += new EventHandler(this.ExpandCollapseItem_Click);
+			this.longhornExpandCollapseItem.Click += new EventHandler(this.ExpandCollapseItem_Click);
+			this.customExpandCollapseItem.Click += new EventHandler(this.ExpandCollapseItem_Click);
+			OnOrientationChange();
+			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
+			this.isLayoutDirty = true;
+		}
 
 		protected override void Dispose( bool disposing )
 		{

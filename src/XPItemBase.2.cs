@@ -4,6 +4,16 @@ using System.Windows.Forms;
 
 namespace UIComponents {
 	#region Event Helpers
+	/// <summary>
+	/// Handler for XPItemBase.StateChange.
+	/// </summary>
+	public delegate void StateChangeEventHandler (object sender, StateChangeEventArgs e);
+
+	/// <summary>
+	/// Handler for XPItemBase.MouseHit.
+	/// </summary>
+	public delegate void MouseHitEventHandler (object sender, MouseHitEventArgs e);
+
 	public class StateChangeEventArgs : EventArgs {
 		private readonly XPItemBase.StateChangeType stateChangeType;
 		private readonly bool state;

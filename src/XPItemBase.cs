@@ -142,6 +142,36 @@ namespace UIComponents
 			}
 		}
 
+		/// <summary>
+		/// Creates a tile with the defaults that its attributes name and registers it as a
+		/// message filter, so it sees the pointer leave.
+		/// </summary>
+		public XPItemBase()
+		{
+			InitializeComponent();
+			userImageSize				= new Size(48, 48);
+			isAutoActivate				= true;
+			isAutoCancel				= true;
+			activeBackgroundWidth		= 1.0;
+			activeBackgroundHeight		= 0.9;
+			caption						= String.Empty;
+			infoText					= String.Empty;
+			opacity						= 1.0f;
+			captionFont					= new Font("Microsoft Sans Serif", 12F, FontStyle.Bold);
+			infoTextFont				= new Font("Microsoft Sans Serif", 8.25F);
+			infoTextColor				= Color.DimGray;
+			backgroundGradient			= new GradientColor(Color.FromArgb(212, 208, 200), Color.FromArgb(212, 208, 200));
+			activeBackgroundGradient	= new GradientColor(Color.FromArgb(49, 106, 197), Color.FromArgb(212, 208, 200));
+			userImageFrameColors		= new ColorPair(Color.FromArgb(255, 200, 60), Color.White);
+			imageFrameWidth				= 3;
+			imageFrameRadius			= 6;
+			defaultXSpacing				= 8;
+			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.SupportsTransparentBackColor, true);
+			base.BackColor				= Color.Transparent;
+			Application.AddMessageFilter(this);
+			isLayoutDirty				= true;
+		}
+
 		protected static Bitmap LoadBitmap(string resource)
 		{
 			Assembly	myAssembly	= Assembly.GetAssembly(typeof(XPItemBase));
@@ -1038,6 +1068,34 @@ namespace UIComponents
 		protected Size GetTextSize(Graphics g, string text, Font font, int width, StringFormat stringFormat)
 		{
 			return g.MeasureString(text, font, width, stringFormat).ToSize();
+		}
+
+		/// <summary>
+		/// Places the image frame, the caption beside it, the info text under the caption and
+		/// the active background, then asks for a new rendering.
+		/// </summary>
+		protected virtual void UpdateLayout(Graphics graphics)
+		{
+			int frame			= imageFrameWidth + 2;
+			Rectangle oldActiveBackgroundRect	= activeBackgroundRect;
+			activeBackgroundRect	= new Rectangle(0, 0, (int)(Width * ActiveBackgroundWidth), (int)(Height * ActiveBackgroundHeight));
+			activeBackgroundRect.Y	= (Height - activeBackgroundRect.Height) >> 1;
+			// The frame is the image plus frame width and 2 on each side, centred vertically.
+			userImageRect		= new Rectangle(defaultXSpacing, 0, userImageSize.Width + (frame << 1), userImageSize.Height + (frame << 1));
+			userImageRect.Y		= (Height - userImageRect.Height) >> 1;
+			int textLeft		= userImageRect.Right + defaultXSpacing;
+			int textWidth		= Math.Max(1, Width - textLeft - defaultXSpacing);
+			Size captionSize	= GetTextSize(graphics, Caption, CaptionFont, textWidth, StringFormat.GenericDefault);
+			captionRect			= new RectangleF(textLeft, userImageRect.Top, textWidth, captionSize.Height);
+			Size infoTextSize	= GetTextSize(graphics, InfoText, InfoTextFont, textWidth, StringFormat.GenericDefault);
+			infoTextRect		= new RectangleF(textLeft, captionRect.Bottom, textWidth, infoTextSize.Height);
+			if (activeBackgroundRect != oldActiveBackgroundRect)
+			{
+				ActiveBackgroundBrush	= null;
+				ActiveBackground		= null;
+			}
+			isLayoutDirty		= false;
+			isRenderRequired	= true;
 		}
 
 		protected virtual void Render(Graphics activeGraphics)

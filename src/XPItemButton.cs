@@ -13,6 +13,9 @@ namespace UIComponents {
 
 		public XPItemButton() {
 			InitializeComponent();
+			// Click is raised by OnMouseUp alone, after a press on this button, not a second time
+			// by the standard click.
+			SetStyle(ControlStyles.StandardClick, false);
 		}
 
 		/// <summary>

@@ -39,6 +39,14 @@ namespace UIComponents {
 		private Hashtable opacityTargets = new Hashtable();
 		private bool doingOpacityAnimation;
 
+		/// <summary>
+		/// Creates an empty group that scrolls the tiles that do not fit.
+		/// </summary>
+		public XPItemGroup() {
+			InitializeComponent();
+			AutoScroll = true;
+		}
+
 		protected override void Dispose( bool disposing ) {
 			if (disposing) {
 				if (components != null) {

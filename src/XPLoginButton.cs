@@ -196,6 +196,20 @@ namespace UIComponents {
 		}
 
 		/// <summary>
+		/// Puts the password box where the info text goes (the info text is hidden while the tile
+		/// is active), the next image to its right and the help text under it.
+		/// </summary>
+		protected override void UpdateLayout(Graphics graphics) {
+			base.UpdateLayout(graphics);
+			XPPasswordTextBox.Location = new Point((int) infoTextRect.Left, (int) infoTextRect.Top);
+			Image image = (NextImage != null) ? NextImage : DefaultNextImage;
+			Size imageSize = (image != null) ? image.Size : Size.Empty;
+			nextImageRect = new Rectangle(XPPasswordTextBox.Right + defaultXSpacing, XPPasswordTextBox.Top + ((XPPasswordTextBox.Height - imageSize.Height) >> 1), imageSize.Width, imageSize.Height);
+			Size helpTextSize = GetTextSize(graphics, HelpText, HelpTextFont, Math.Max(1, Width - XPPasswordTextBox.Left), StringFormat.GenericDefault);
+			helpTextRect = new RectangleF(XPPasswordTextBox.Left, XPPasswordTextBox.Bottom + 2, helpTextSize.Width, helpTextSize.Height);
+		}
+
+		/// <summary>
 		/// Whether we should allow auto-cancellation.
 		/// </summary>
 		protected override bool AllowAutoCancel {

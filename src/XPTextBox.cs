@@ -26,6 +26,27 @@ namespace UIComponents
 		private string initialText;
 		private EventHandler textChangeListeners;
 
+		/// <summary>
+		/// Creates an XPTextBox around a plain TextBox.
+		/// </summary>
+		public XPTextBox() : this(new TextBox())
+		{
+		}
+
+		/// <summary>
+		/// Creates an XPTextBox around the given inner text box, with the defaults its properties
+		/// name, and places the inner box.
+		/// </summary>
+		public XPTextBox(TextBox textBox)
+		{
+			this.cornerRadius = 3;
+			this.borderColor = Color.Black;
+			this.underlineColor = Color.Orange;
+			this.textBoxIndent = new Size(5, 5);
+			this.CommonInit(textBox);
+			this.SetTextBoxDimensions();
+		}
+
 		// Initializes the underlying TextBox
 		private void InitTextBox(System.Windows.Forms.TextBox textBox)
 		{
@@ -50,6 +71,7 @@ namespace UIComponents
 			this.textBox1.TextChanged += new EventHandler(this.textBox1_TextChanged);
 			this.textBox1.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
 			this.Controls.Add(this.textBox1);
+			this.ResumeLayout(false);
 		}
 
 		//Initialization common to all constructors
