@@ -798,11 +798,10 @@ namespace UIComponents
 		{
 			get
 			{
-				// A single column shows one item per row. Otherwise the rows are derived from
-				// MaxDrawnItemCount divided by itemColumns, with one added before the integer
-				// division.
-				int visibleItemRows = (itemColumns == 1) ? MaxDrawnItemCount : (MaxDrawnItemCount+1)/itemColumns;
-				return (BorderMargin.Width<<1) + (visibleItemRows * ImageSize.Height) + ((visibleItemRows-1) * ItemSpacing);
+				// A single column shows one item per row. Otherwise the rows are MaxDrawnItemCount
+				// divided by itemColumns, rounded up as GetExpandedWidth rounds its columns.
+				int visibleItemRows = (itemColumns == 1) ? MaxDrawnItemCount : (MaxDrawnItemCount+(itemColumns-1))/itemColumns;
+				return (BorderMargin.Height<<1) + (visibleItemRows * ImageSize.Height) + ((visibleItemRows-1) * ItemSpacing);
 			}
 		}
 		
