@@ -38,17 +38,26 @@ namespace UIComponents
 			private readonly IconPanelItemProperty property;
 			private readonly IconPanelItem item;
 
+			/// <summary>
+			/// Args for a change of property on item.
+			/// </summary>
 			public PropertyChangeEventArgs(IconPanelItemProperty property, IconPanelItem item)
 			{
 				this.property = property;
 				this.item = item;
 			}
 
+			/// <summary>
+			/// The property that changed
+			/// </summary>
 			public IconPanelItemProperty Property
 			{
 				get { return property; }
 			}
 
+			/// <summary>
+			/// The item whose property changed
+			/// </summary>
 			public IconPanelItem Item
 			{
 				get { return item; }
