@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 
 namespace UIComponents
@@ -8,7 +7,6 @@ namespace UIComponents
 	/// A background and a foreground colour, such as the hot and normal colours of a tile's
 	/// image frame.
 	/// </summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class ColorPair
 	{
 		private Color background;

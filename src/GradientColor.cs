@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 
 namespace UIComponents
@@ -8,7 +7,6 @@ namespace UIComponents
 	/// The start and end colours of a two-colour gradient. A reference type: the controls that
 	/// hold one compare it by reference.
 	/// </summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class GradientColor
 	{
 		private Color start;
