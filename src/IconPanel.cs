@@ -1850,6 +1850,9 @@ namespace UIComponents
 			this.windowsXPExpandCollapseItem.Click += new EventHandler(this.ExpandCollapseItem_Click);
 			this.longhornExpandCollapseItem.Click += new EventHandler(this.ExpandCollapseItem_Click);
 			this.customExpandCollapseItem.Click += new EventHandler(this.ExpandCollapseItem_Click);
+			this.windowsXPExpandCollapseItem.PropertyChange += new IconPanelItem.PropertyChangeEventHandler(this.items_ElementChange);
+			this.longhornExpandCollapseItem.PropertyChange += new IconPanelItem.PropertyChangeEventHandler(this.items_ElementChange);
+			this.customExpandCollapseItem.PropertyChange += new IconPanelItem.PropertyChangeEventHandler(this.items_ElementChange);
 			OnOrientationChange();
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
 			this.isLayoutDirty = true;

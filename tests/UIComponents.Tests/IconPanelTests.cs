@@ -107,6 +107,8 @@ namespace UIComponents.Tests
 			Rectangle bounds = new Rectangle(150, 0, 100, 32);
 			IconPanel panel = CreatePanel(bounds, 12);
 			panel.MaxExpandedItems = 10;
+			panel.Style = IconPanel.IconPanelStyle.Custom;
+			panel.CustomHorizontalImages = panel.Items[0].Images.ImageSet;
 			List<string> events = new List<string>();
 			List<int> widths = new List<int>();
 			panel.Expanding += delegate { events.Add("Expanding"); };
@@ -119,7 +121,13 @@ namespace UIComponents.Tests
 				Helpers.Draw(panel).Dispose();
 				Assert.True(panel.IsCollapsed);
 				events.Clear();
+				IconPanelItem button = Helpers.Get<IconPanelItem>(panel, "ExpandCollapseItem");
+				Assert.Equal(Color.Red.ToArgb(), PixelAt(panel, button).ToArgb());
 				Helpers.Call(panel, "OnMouseMove", Helpers.Left(new Point(8, 16)));
+				Assert.Equal(Color.Lime.ToArgb(), PixelAt(panel, button).ToArgb());
+				Helpers.Call(panel, "OnMouseDown", Helpers.Left(new Point(8, 16)));
+				Assert.Equal(Color.Blue.ToArgb(), PixelAt(panel, button).ToArgb());
+				Helpers.Call(panel, "OnMouseUp", Helpers.Left(new Point(8, 16)));
 				Helpers.Call(panel, "OnClick", EventArgs.Empty);
 				DateTime end = DateTime.Now.AddSeconds(10);
 				while (!panel.IsExpanded && DateTime.Now < end)
