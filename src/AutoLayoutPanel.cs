@@ -450,12 +450,12 @@ namespace UIComponents
 			parentRect.Offset(usableRect.Left, usableRect.Top);
 			// A row wider than the area will scroll. The horizontal scroll bar's height is
 			// therefore taken from the usable height, and the row starts at the left edge instead
-			// of being centred.
+			// of being centred or right-aligned.
 			if (usableRect.Width  < parentRect.Width )
 				usableRect.Height -= SystemInformation.HorizontalScrollBarHeight;
 			else if (horzAlignment == AutoLayoutAlignment.Center)
 				parentRect.Offset((usableRect.Width - parentRect.Width) >> 1, 0);
-			if (horzAlignment == AutoLayoutAlignment.BottomOrRight)
+			else if (horzAlignment == AutoLayoutAlignment.BottomOrRight)
 				parentRect.Offset(usableRect.Width - parentRect.Width - 1, 0);
 
 			if ((usableRect.Height > parentRect.Height) && (vertAlignment == AutoLayoutAlignment.Center))
@@ -517,13 +517,12 @@ namespace UIComponents
 			parentRect.Offset(usableRect.Left, usableRect.Top);
 			// A column taller than the area will scroll. The vertical scroll bar's width is
 			// therefore taken from the usable width, and the column starts at the top instead of
-			// being centred.
+			// being centred or bottom-aligned.
 			if (usableRect.Height < parentRect.Height)
 				usableRect.Width -= SystemInformation.VerticalScrollBarWidth;
 			else if (vertAlignment == AutoLayoutAlignment.Center)
 				parentRect.Offset(0, (usableRect.Height - parentRect.Height) >> 1);
-
-			if (vertAlignment == AutoLayoutAlignment.BottomOrRight)
+			else if (vertAlignment == AutoLayoutAlignment.BottomOrRight)
 				parentRect.Offset(0, usableRect.Height - parentRect.Height - 1);
 
 			if ((usableRect.Width > parentRect.Width) && (horzAlignment == AutoLayoutAlignment.Center))

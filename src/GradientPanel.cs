@@ -73,7 +73,7 @@ namespace UIComponents
         /// <summary>
         /// Property that indicates the mode for the gradient
         /// </summary>
-        [Category("Appearance"), Description("Mode for the panel gradient"), DefaultValue("Horizontal")]
+        [Category("Appearance"), Description("Mode for the panel gradient"), DefaultValue(LinearGradientMode.Horizontal)]
         public LinearGradientMode GradientMode
         {
             get { return this.gradientMode; }
@@ -124,7 +124,7 @@ namespace UIComponents
         /// <summary>
         /// Property that indicates the panel corner type
         /// </summary>
-        [Category("Appearance"), Description("Panel Corner Type"), DefaultValue("None")]
+        [Category("Appearance"), Description("Panel Corner Type"), DefaultValue(CornerType.None)]
         public CornerType CornerType
         {
             get { return this.cornerType; }
@@ -160,7 +160,7 @@ namespace UIComponents
         /// <summary>
         /// Property that indicates the panel border style
         /// </summary>
-        [Category("Appearance"), Description("The border style for the panel"), DefaultValue("None")]
+        [Category("Appearance"), Description("The border style for the panel"), DefaultValue(BorderStyle.None)]
         public BorderStyle BorderStyle
         {
             get { return this.borderStyle; }
@@ -177,7 +177,7 @@ namespace UIComponents
         /// <summary>
         /// Property that indicates the panel border color
         /// </summary>
-        [Category("Appearance"), Description("The color of the panel border"), DefaultValue("SystemColors.ControlDark")]
+        [Category("Appearance"), Description("The color of the panel border"), DefaultValue(typeof(Color), "ControlDark")]
         public Color BorderColor
         {
             get { return this.borderColor; }
@@ -274,8 +274,8 @@ namespace UIComponents
             {
                 if (this.panelBrush == null)
                 {
-                    // Enabled is read only when the brush is built, so a change in Enabled shows
-                    // only after the cache is cleared for another reason.
+                    // Enabled is read only when the brush is built; OnEnabledChanged clears the
+                    // cache so the change shows.
                     if (base.Enabled)
                         this.panelBrush = new LinearGradientBrush(
                                   this.PanelRect,
@@ -340,6 +340,12 @@ namespace UIComponents
             this.PanelPath = null;
         }
 
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+            this.PanelBrush = null;
+        }
+
         #region Dispose Methods
 
         protected override void Dispose(bool disposing)
@@ -348,6 +354,8 @@ namespace UIComponents
             {
                 if (this.components != null)
                     this.components.Dispose();
+                this.PanelBrush = null;
+                this.PanelPath = null;
             }
             base.Dispose(disposing);
         }

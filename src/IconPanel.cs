@@ -1043,7 +1043,7 @@ namespace UIComponents
 			// The aspect ratio needs current itemRows and itemColumns, so a dirty layout is
 			// recomputed first. When called from ActiveOrientation's setter, CalculateLayout in
 			// turn reads IsHorizontal from the old orientation.
-			if (isLayoutDirty) CalculateLayout(base.CreateGraphics());
+			if (isLayoutDirty) using (Graphics graphics = base.CreateGraphics()) CalculateLayout(graphics);
 			double panelAspectRatio = (double) itemRows / (double) itemColumns;
 			// Vertical is chosen only when there are at least twice as many rows as columns. For
 			// example, 4 rows by 2 columns gives a ratio of 2.0, which makes the panel vertical.
@@ -1488,15 +1488,15 @@ namespace UIComponents
 
 		protected virtual void UpdateActiveItems()
 		{
-			// When no item is visible, activeItems is left untouched from the previous layout.
+			// When no item is visible, activeItems is emptied and nothing else changes.
+			activeItems.Clear();
 			if (items.VisibleCount > 0)
 			{
-				activeItems.Clear();
 				int itemIndex = 0;
 				foreach (IconPanelItem item in items)
 				{
-					// maxExpandedItems counts every item, hidden ones included, because itemIndex
-					// increases for every item. -1 means no limit.
+					// maxExpandedItems counts visible items only, because itemIndex increases for
+					// those alone. -1 means no limit.
 					if (item.Visible && (this.maxExpandedItems == -1 || itemIndex < this.maxExpandedItems)) 
 					{
 						this.activeItems.Add(item);
@@ -1505,7 +1505,7 @@ namespace UIComponents
 					{
 						item.Properties["IconPanel.ActiveRect"] = Rectangle.Empty;
 					}
-					itemIndex++;
+					if (item.Visible) itemIndex++;
 				}
 			}
 		}
@@ -1863,6 +1863,7 @@ namespace UIComponents
 			if (disposing && components != null) 
 			{
 				components.Dispose();
+				CachedBitmapImage = null;
 			}
 			base.Dispose (disposing);
 		}

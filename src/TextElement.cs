@@ -417,7 +417,7 @@ namespace UIComponents
 			if (Prefix != null && Prefix != string.Empty)
 				s += Prefix + ": ";
 
-			return s + Text.ToString ();
+			return s + Text;
 		}
 
 		#endregion

@@ -192,6 +192,13 @@ namespace UIComponents
 				{
 					components.Dispose();					
 				}
+				ActiveBackground		= null;
+				ActiveRendering			= null;
+				ActiveBackgroundBrush	= null;
+				BackgroundBrush			= null;
+				ForegroundBrush			= null;
+				InfoTextBrush			= null;
+				ImageAttributes			= null;
 			}
 			base.Dispose( disposing );
 		}
@@ -984,6 +991,8 @@ namespace UIComponents
 						Pen			p		= new Pen(Color.LightGray, 1.0f);
 						p.Alignment			= PenAlignment.Inset;
 						bkGrnd.DrawPath(p, bgPath);
+						p.Dispose();
+						bkGrnd.Dispose();
 					}
 				}				
 				return activeBackground;

@@ -154,14 +154,13 @@ namespace UIComponents {
 					if (!panel.Visible) {
 						continue;
 					}
-					totalHeight += panel.Height;
+					totalHeight += panel.Height + PanelSpacing;
 				}
 
-				// The spacing term counts every panel, hidden ones included, while the heights
-				// count only visible ones. Example: three visible panels of 60, spacing 8, margin
-				// 8 gives 180 + 16 + 16 = 212; in a 300-high group the first panel starts at (300
-				// - 212) / 2 = 44.
-				totalHeight += ((panels.Count - 1) * PanelSpacing) + (BorderMargin.Height << 1);
+				// Heights and spacing count only visible panels. Example: three visible panels of
+				// 60, spacing 8, margin 8 gives 180 + 16 + 16 = 212; in a 300-high group (300 -
+				// 212) / 2 = 44 is left above the top margin, so the first panel starts at 52.
+				totalHeight += (BorderMargin.Height << 1) - PanelSpacing;
 
 				// When the content is taller than the group, lastBottom stays 0 and the panels
 				// stack from the top margin so they can scroll.
@@ -523,6 +522,9 @@ namespace UIComponents {
 			if (e.Control is XPItemBase) {
 				XPItemBase item = e.Control as XPItemBase;
 				opacityTargets.Remove(item);
+				if (activeLogin == item) {
+					activeLogin = null;
+				}
 				// Removing a new delegate instance works because delegate equality compares target
 				// and method.
 				item.StateChange -= new StateChangeEventHandler(xpLoginUser_StateChange);
@@ -577,13 +579,14 @@ namespace UIComponents {
 						}
 
 						// The new active item is scrolled into view, keeping one PanelSpacing gap
-						// above it.
+						// above it. Its content position is its Top less the (negative) scroll
+						// position.
 						if ((activeLogin = sender as XPItemBase) != null) {
 							if (activeLogin.Top < 0) {
-								this.AutoScrollPosition = new Point (this.AutoScrollPosition.X, Math.Max (0, activeLogin.Top - PanelSpacing));
+								this.AutoScrollPosition = new Point (this.AutoScrollPosition.X, Math.Max (0, activeLogin.Top - this.AutoScrollPosition.Y - PanelSpacing));
 							}
 							else if (activeLogin.Bottom > this.Height) {
-								this.AutoScrollPosition = new Point(this.AutoScrollPosition.X, activeLogin.Top - PanelSpacing);
+								this.AutoScrollPosition = new Point(this.AutoScrollPosition.X, activeLogin.Top - this.AutoScrollPosition.Y - PanelSpacing);
 							}
 						}
 						opacityTargets[activeLogin] = 1.0f;

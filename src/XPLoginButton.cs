@@ -57,6 +57,11 @@ namespace UIComponents {
 				if (components != null) {
 					components.Dispose();
 				}
+				HelpTextBrush = null;
+				helpTextFont.Dispose();
+				if (defaultNextImage != null) {
+					defaultNextImage.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}

@@ -458,11 +458,12 @@ namespace UIComponents
 		}
 
 		/// <summary>
-		/// Every property change only repaints. The inner text box is placed on Resize, so Indent
-		/// and CornerRadius move it only after the next resize.
+		/// Every property change places the inner text box again, as Resize does, so Indent,
+		/// CornerRadius, Multiline and Font take effect at once, and repaints.
 		/// </summary>
 		protected virtual void OnPropertyChange(XPTextBoxPropertyType property)
 		{
+			this.SetTextBoxDimensions();
 			this.Invalidate();
 		}
 
@@ -473,16 +474,14 @@ namespace UIComponents
 
 		private void textBox1_Enter(object sender, System.EventArgs e)
 		{
-			// Forwarded so the form sees this control as entered, and the repaint draws the
+			// The container raises Enter for this control itself; the repaint draws the
 			// underline.
-			this.OnEnter(e);
 			this.Invalidate();
 		}
 
 		private void textBox1_Leave(object sender, System.EventArgs e)
 		{
 			// The repaint removes the underline once focus leaves the inner text box.
-			this.OnLeave(e);
 			this.Invalidate();
 		}
 

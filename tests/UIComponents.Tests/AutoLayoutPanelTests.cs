@@ -106,14 +106,22 @@ namespace UIComponents.Tests
 		[Fact]
 		public void BottomOrRightAlignmentFillsFromTheFarEdge()
 		{
-			AutoLayoutPanel panel = CreatePanel(380, 60);
-			panel.Alignment = AutoLayoutAlignment.BottomOrRight;
-			panel.OffAlignment = AutoLayoutAlignment.BottomOrRight;
-			using (Form form = Helpers.Show(panel))
+			AutoLayoutPanel panel = CreatePanel(380, 60), narrow = CreatePanel(150, 60), low = CreatePanel(60, 80);
+			foreach (AutoLayoutPanel each in new AutoLayoutPanel[] { panel, narrow, low })
+			{
+				each.Alignment = AutoLayoutAlignment.BottomOrRight;
+				each.OffAlignment = AutoLayoutAlignment.BottomOrRight;
+			}
+			narrow.Orientation = AutoLayoutStyle.MinimizeRows;
+			low.Orientation = AutoLayoutStyle.MinimizeColumns;
+			using (Form form = Helpers.Show(panel, narrow, low))
 			{
 				Button[] buttons = AddButtons(panel);
 				Assert.Equal(new Point(380 - 8 - 1 - 40, 60 - 8 - 1 - 20), buttons[0].Location);
 				Assert.Equal(buttons[0].Left - 48, buttons[1].Left);
+				// A row or column that does not fit starts at the margin, so it can be scrolled to.
+				Assert.Equal(8, AddButtons(narrow)[3].Left);
+				Assert.Equal(8, AddButtons(low)[3].Top);
 			}
 		}
 	}

@@ -85,6 +85,19 @@ namespace UIComponents.Tests
 				Helpers.Draw(panel).Dispose();
 				Assert.Equal(Rectangle.Empty, ActiveRect(items[0]));
 				Assert.Equal(new Rectangle(0, 3, 16, 16), ActiveRect(items[1]));
+				// The hidden item does not count towards MaxExpandedItems.
+				panel.MaxExpandedItems = 3;
+				Helpers.Draw(panel).Dispose();
+				Assert.NotEqual(Rectangle.Empty, ActiveRect(items[3]));
+				Assert.Equal(Rectangle.Empty, ActiveRect(items[4]));
+
+				Rectangle second = ActiveRect(items[1]);
+				foreach (IconPanelItem item in items)
+					item.Visible = false;
+				using (Bitmap bitmap = Helpers.Draw(panel))
+					Assert.NotEqual(Color.Red.ToArgb(), bitmap.GetPixel(Helpers.Center(second).X, Helpers.Center(second).Y).ToArgb());
+				Helpers.Call(panel, "OnMouseMove", Helpers.Left(Helpers.Center(second)));
+				Assert.Equal(StateImageItemTypes.Normal, items[1].ImageState);
 			}
 		}
 
@@ -192,6 +205,9 @@ namespace UIComponents.Tests
 				panel.Items.RemoveAt(5);
 				Helpers.Draw(panel).Dispose();
 				Assert.True(panel.IsNormal);
+				panel.Items = CreatePanel(Rectangle.Empty, 12).Items;
+				Helpers.Draw(panel).Dispose();
+				Assert.True(panel.IsCollapsed);
 
 				Helpers.Draw(classic).Dispose();
 				Assert.True(classic.IsNormal);

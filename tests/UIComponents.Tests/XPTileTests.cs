@@ -159,16 +159,16 @@ namespace UIComponents.Tests
 		}
 
 		[Fact]
-		public void GroupCentringCountsSpacingOfHiddenTilesAndStopsWhenTheyDoNotFit()
+		public void GroupCentringSkipsHiddenTilesAndStopsWhenTheyDoNotFit()
 		{
 			XPItemBase[] tiles = { new XPItemBase(), new XPItemBase(), new XPItemBase() };
 			XPItemGroup group = CreateGroup(tiles);
 			using (Form form = Helpers.Show(group))
 			{
 				tiles[1].Visible = false;
-				// 2 x 60 + 2 x 8 spacing + 2 x 8 margin = 152: (300 - 152) / 2 = 74, plus spacing.
-				Assert.Equal(82, tiles[0].Top);
-				Assert.Equal(82 + 68, tiles[2].Top);
+				// 2 x 60 + 8 spacing + 2 x 8 margin = 144: (300 - 144) / 2 = 78, plus spacing.
+				Assert.Equal(86, tiles[0].Top);
+				Assert.Equal(86 + 68, tiles[2].Top);
 				group.AutoCenter = false;
 				Assert.Equal(8, tiles[0].Top);
 				tiles[2].Height = 250;
