@@ -323,8 +323,8 @@ namespace UIComponents
                 // stored already disposed.
                 if (value != this.panelBrush)
                 {
-                    if (this.panelBrush != (Brush)null)
-                        ((Brush)this.panelBrush).Dispose();
+                    if (this.panelBrush != null)
+                        this.panelBrush.Dispose();
 
                     this.panelBrush = value;
                 }
