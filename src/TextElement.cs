@@ -91,8 +91,8 @@ namespace UIComponents
 			// Explicit accessors over a private field let OnPropertyChange and the style forwarder
 			// invoke the same list. Removing the last handler leaves the field null, hence the
 			// null checks before invoking.
-			add { propertyChangeListeners = (TextElementPropertyChangeEventHandler)Delegate.Combine (propertyChangeListeners, value); }
-			remove { propertyChangeListeners = (TextElementPropertyChangeEventHandler)Delegate.Remove (propertyChangeListeners, value); }
+			add { propertyChangeListeners += value; }
+			remove { propertyChangeListeners -= value; }
 		}
 
 		/// <summary>
@@ -232,7 +232,7 @@ namespace UIComponents
 			{
 				// String equality compares by value, but null and empty differ, so replacing ""
 				// with null still raises an event.
-				if (!(prefix == value))
+				if (prefix != value)
 				{
 					prefix = value;
 					OnPropertyChange (TextElementProperty.PrefixProperty);
@@ -253,7 +253,7 @@ namespace UIComponents
 
 			set
 			{
-				if (!(text == value))
+				if (text != value)
 				{
 					text = value;
 					OnPropertyChange (TextElementProperty.TextProperty);
@@ -290,7 +290,7 @@ namespace UIComponents
 			{
 				// Image has no value equality, so a different instance of an identical picture
 				// still counts as a change.
-				if (!(image == value))
+				if (image != value)
 				{
 					image = value;
 					OnPropertyChange (TextElementProperty.ImageProperty);
@@ -325,7 +325,7 @@ namespace UIComponents
 
 			set
 			{
-				if (!(imageIndex == value))
+				if (imageIndex != value)
 				{
 					imageIndex = value;
 					// Raises OtherProperty, not ImageProperty, even though the effective Image may
@@ -353,7 +353,7 @@ namespace UIComponents
 
 			set
 			{
-				if (!(textStyle == value))
+				if (textStyle != value)
 				{
 					// Detach from the old style first so it stops forwarding its changes here and
 					// stops holding this element as a listener.
@@ -388,7 +388,7 @@ namespace UIComponents
 
 			set
 			{
-				if (!(visible == value))
+				if (visible != value)
 				{
 					visible = value;
 					OnPropertyChange (TextElementProperty.VisibleProperty);
