@@ -387,8 +387,7 @@ namespace UIComponents
 				// shift doubles it). Dividing both by ItemSpacing leaves their ratio unchanged.
 				double itemPanelWidth = (this.Width - (this.BorderMargin.Width << 1)) / (double)(this.ItemSpacing);
 				double itemPanelHeight = (this.Height - (this.BorderMargin.Height << 1)) / (double)(this.ItemSpacing);
-				double scaleFactor = 1.0;
-				scaleFactor = itemPanelWidth / itemPanelHeight;
+				double scaleFactor = itemPanelWidth / itemPanelHeight;
 				// A ratio from 0.75 up to but not including 1.5 counts as squarish and gets the
 				// grid. Below that the panel is tall and stacks a column; otherwise it is wide and
 				// lays out a row. For 300 x 100 with 8-pixel margins, 284 / 84 is about 3.4,
@@ -417,10 +416,10 @@ namespace UIComponents
 			{
 				if (!control.Visible)
 					continue;
-				int dbgTemp = currPos + spaceBetween;
+				int itemLeft = currPos + spaceBetween;
 				currPos = currPos + spaceBetween + control.Width;
 				spaceBetween = this.ItemSpacing;
-				parentRect = Rectangle.Union(parentRect, new Rectangle(dbgTemp, 0, control.Width, control.Height));
+				parentRect = Rectangle.Union(parentRect, new Rectangle(itemLeft, 0, control.Width, control.Height));
 			}
 			return parentRect;
 		}
@@ -434,10 +433,10 @@ namespace UIComponents
 			{
 				if (!control.Visible)
 					continue;
-				int dbgTemp = currPos + spaceBetween;
+				int itemTop = currPos + spaceBetween;
 				currPos = currPos + spaceBetween + control.Height;
 				spaceBetween = this.ItemSpacing;
-				parentRect = Rectangle.Union(parentRect, new Rectangle(0, dbgTemp, control.Width, control.Height));
+				parentRect = Rectangle.Union(parentRect, new Rectangle(0, itemTop, control.Width, control.Height));
 			}
 			return parentRect;
 		}
@@ -627,10 +626,9 @@ namespace UIComponents
 				// get 4, 4 and 2.
 				Control[] rowControls = new Control[Math.Min(width, controlList.Count - (width * currentRow))];
 				controlList.CopyTo(currentRow*width, rowControls, 0, rowControls.Length);
-				// Despite its name, this is the top edge of the current row. With BottomOrRight,
-				// rows are stacked upward from the bottom.
-				int currX = ((this.OffAlignment != AutoLayoutAlignment.BottomOrRight) ? currY : (currY - itemSize.Height));
-				Rectangle tempRect = new Rectangle(usableRect.Left-1, currX-1, usableRect.Width, itemSize.Height);
+				// With BottomOrRight, rows are stacked upward from the bottom.
+				int rowTop = ((this.OffAlignment != AutoLayoutAlignment.BottomOrRight) ? currY : (currY - itemSize.Height));
+				Rectangle tempRect = new Rectangle(usableRect.Left-1, rowTop-1, usableRect.Width, itemSize.Height);
 				tempRect = this.HorizontalLayout(tempRect, rowControls, this.Alignment, this.OffAlignment);
 				// The row advances by the height HorizontalLayout returns, which is the tallest
 				// visible control in the row, not itemSize.
@@ -663,22 +661,21 @@ namespace UIComponents
 		{
 			// The scroll position is reset so locations are computed from the unscrolled origin.
 			AutoScrollPosition = new Point(0, 0);
-			Size newSize;
 			Rectangle usableRect = new Rectangle(0, 0, Size.Width, Size.Height);
 			// Negative inflation takes BorderMargin off every side.
 			usableRect.Inflate(-BorderMargin.Width, -BorderMargin.Height);
 
 			if (ActiveOrientation == AutoLayoutStyle.MinimizeColumns)
 			{
-				newSize = VerticalLayout(usableRect);
+				VerticalLayout(usableRect);
 			}
 			else if (ActiveOrientation == AutoLayoutStyle.MinimizeRows)
 			{
-				newSize = HorizontalLayout(usableRect);
+				HorizontalLayout(usableRect);
 			}
 			else
 			{
-				newSize = this.SquareLayout(usableRect);
+				this.SquareLayout(usableRect);
 			}
 		}
 		#endregion Methods
