@@ -1112,12 +1112,11 @@ namespace UIComponents
 		private Rectangle GetItemIndexRect(int itemIndex)
 		{
 			// Items fill column by column: index = row + col * itemRows. With itemRows 2, index 5
-			// is column 2, row 1. The names are swapped here and then swapped back in the
-			// GetItemRect call, so GetItemRect still receives (row, column).
-			int indexRow = itemIndex/itemRows;
-			int indexColumn = itemIndex%itemRows;
+			// is column 2, row 1.
+			int indexColumn = itemIndex/itemRows;
+			int indexRow = itemIndex%itemRows;
 
-			return itemIndex < DrawnItemCount ? GetItemRect(indexColumn, indexRow) : Rectangle.Empty;
+			return itemIndex < DrawnItemCount ? GetItemRect(indexRow, indexColumn) : Rectangle.Empty;
 		}
 
 		private Rectangle GetItemIndexRect(int row, int col)
