@@ -600,15 +600,15 @@ namespace UIComponents {
 					break;
 				case XPItemBase.StateChangeType.Highlight:
 					if (e.State) {
-						opacityTargets[(XPItemBase) sender] = 1.0f;
-						SetOpacityAll(0.40f, (System.Windows.Forms.Control) sender);
+						opacityTargets[xpLoginUser] = 1.0f;
+						SetOpacityAll(0.40f, xpLoginUser);
 					}
 					else {
 						// An item losing highlight fades again if another login is active or the
 						// pointer is still over the group; full opacity is restored for all only
 						// when nothing is active and the pointer has left.
 						if ((activeLogin != null && sender != activeLogin) || ContainsMouse()) {
-							SetOpacity ((XPItemBase) sender, 0.40f);
+							SetOpacity (xpLoginUser, 0.40f);
 						}
 						else if (activeLogin == null) {
 							SetOpacityAll(1, null);
@@ -617,7 +617,7 @@ namespace UIComponents {
 					break;
 				case XPItemBase.StateChangeType.Enabled:
 					if (!e.State) {
-						((XPItemBase) sender).Opacity = 0.40f;
+						xpLoginUser.Opacity = 0.40f;
 					}
 					else {
 						DoOpacityAnimation();
