@@ -177,8 +177,7 @@ namespace UIComponents
 			Assembly	myAssembly	= Assembly.GetAssembly(typeof(XPItemBase));
 			// The resource name must be the full manifest name as embedded in this control's
 			// assembly.
-			Bitmap		bitmap		= new Bitmap(myAssembly.GetManifestResourceStream(resource));
-			return bitmap;
+			return new Bitmap(myAssembly.GetManifestResourceStream(resource));
 		}
 
 		protected override void Dispose( bool disposing )
@@ -1120,9 +1119,7 @@ namespace UIComponents
 					activeGraphics.FillRectangle(br, activeBackgroundRect);
 				}
 			}
-			using (GraphicsPath imagePath		= RoundedRect.CreatePath(new Rectangle(userImageRect.Left, 
-				userImageRect.Top, 
-				userImageRect.Width, userImageRect.Height), imageFrameRadius))
+			using (GraphicsPath imagePath		= RoundedRect.CreatePath(userImageRect, imageFrameRadius))
 			{
 				activeGraphics.SmoothingMode	= SmoothingMode.HighQuality;
 				// The frame uses the Background color while hot and the Foreground color
